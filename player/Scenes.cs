@@ -127,6 +127,144 @@ public static class Scenes
 	static void Stage()
 	{
 		named.Clear();
+		int id = PreserveVar.lastPlayedSongID;
+		int sectors = int.Parse(PreserveVar.song[id, 2]);
+		Make("Main Camera", null).AddComponent<Camera>();
+		Box("Background", null, 0, 0, 60, 10000, 10000);
+		GameObject ui = Make("UI", null);
+		PausedMenu2 paused = Make("PausedMenu2", ui).AddComponent<PausedMenu2>();
+		GameObject screen = Make("UI_Screen", ui, 0, 0, 100);
+		Box("UI_Text_RETRY", screen, -3, -3.5f, 0, 1, 0.6f);
+		Box("UI_Text_QUIT", screen, 0, -3.5f, 0, 1, 0.6f);
+		Box("UI_Text_CONT", screen, 3, -3.5f, 0, 1, 0.6f);
+		Box("UI_MenuButton", null, -5, 4, 0, 1, 1);
+		BarControl barL = Bar("BarLGroup", "BarL_Animation", -6).AddComponent<BarControl>();
+		BarControl2 barR = Bar("BarRGroup", "BarR2_Animation", 6).AddComponent<BarControl2>();
+		BpmChange bpmChange = Make("BpmChange", null).AddComponent<BpmChange>();
+		SoundManager sounds = SoundManager();
+
+		GameObject game = Make("KhaosPlaying", null);
+		game.audio.clip = Clip("Song" + id, sectors * 240f / float.Parse(PreserveVar.song[id, 1]) + 10);
+		KhaosPlaying playing = game.AddComponent<KhaosPlaying>();
+		KeyCharts charts = Make("KeyCharts", null).AddComponent<KeyCharts>();
+		charts.keyCharts = new GameObject[3];
+		for (int d = 0; d < 3; d++) charts.keyCharts[d] = Chart(playing, "KeyChart" + d, sectors, int.Parse(PreserveVar.song[id, 4 + 2 * d]));
+
+		Texts(null, "ScoreNumber3DText", "APerfectCount3DText", "AGoodCount3DText", "ABadCount3DText", "AMissCount3DText");
+		Texts(Make("ComboNumber", null), "ComboNumber3DText");
+		Make("songBG", null);
+		Make("clapSound", null).AddComponent<AudioSource>();
+		GameObject[] difficulties = {Make("UI_Easy", null), Make("UI_Hard", null), Make("UI_Khaos", null)};
+		GameObject resultDifficulties = Make("UI_ResultDifficulties", null);
+		GameObject[] results = {Make("UI_ResultEasy", resultDifficulties), Make("UI_ResultHard", resultDifficulties), Make("UI_ResultKhaos", resultDifficulties)};
+		GameObject[] newRecords = {Make("UI_ResultNewScore", null), Make("UI_ResultNewCombo", null)};
+		Inactive(difficulties);
+		Inactive(results);
+		Inactive(newRecords);
+		foreach (string name in new string[] {"UI_ResultBackLights", "UI_ResultHeadUp", "UI_ResultJudges", "UI_ResultTitle"}) Make(name, null);
+		Texts(Make("UI_ResultNumbers", null), "UI_ResultScoreNumber", "UI_ResultComboNumber");
+		Texts(Make("UI_ResultDiamond", null), "UI_ResultDiamondNumber");
+		GameObject cleared = Make("UI_ResultCleared", null);
+		Inactive(Make("UI_MasterCleared", cleared), Make("UI_Cleared", cleared), Make("UI_Failed", cleared));
+		GameObject ranks = Make("UI_ResultRanks", null);
+		Inactive(Make("UI_ResultRankS", ranks), Make("UI_ResultRankA", ranks), Make("UI_ResultRankB", ranks), Make("UI_ResultRankC", ranks));
+		GameObject buttons = Make("UI_ResultButtons", null, 0, -4.5f, 0);
+		Box("UI_ResultButtonAgain", buttons, -2, 0, 0, 1.5f, 0.8f);
+		Box("UI_ResultButtonNext", buttons, 2, 0, 0, 1.5f, 0.8f);
+		foreach (string name in new string[] {"Perfect3DText", "Good3DText", "Bad3DText", "Miss3DText", "Perfect3DText2", "Good3DText2", "Bad3DText2", "Miss3DText2"})
+		{
+			GameObject text = Make(name, null);
+			text.AddComponent<TextMesh>();
+			text.AddComponent<KeyJudge>();
+			Host.Prefab(text);
+		}
+		foreach (string name in new string[] {"perfectHitRed", "perfectHitBlue", "perfectHitGreen", "perfectHitPurple"}) Host.Prefab(Make(name, null)).AddComponent<DestroyParticle>();
+
+		Wire(playing);
+		playing.PausedMenuScript = paused;
+		playing.SoundManagerScript = sounds;
+		playing.BarControlScript = barL;
+		playing.BarControl2Script = barR;
+		playing.KeyChartsScript = charts;
+		playing.BpmChangeScript = bpmChange;
+		playing.UI_Difficulty = difficulties;
+		playing.UI_ResultDifficulties = results;
+		playing.UI_ResultNewRecord = newRecords;
+		playing.ResultBGM = Clip("ResultBGM", 60);
+		paused.KhaosPlyaingScript = playing;
+		barL.KhaosPlayingScript = playing;
+		barR.KhaosPlayingScript = playing;
+	}
+
+	// A bar whose clip sweeps it from x to -x in 4 s.
+	static GameObject Bar(string name, string clipName, float x)
+	{
+		GameObject bar = Make(name, null, x, 0, 0);
+		AnimationClip clip = new AnimationClip();
+		clip.length = 4;
+		clip.SetCurve("", typeof(Transform), "localPosition.x", AnimationCurve.Linear(0, x, 4, -x));
+		bar.animation.AddClip(clip, clipName);
+		return bar;
+	}
+
+	// Sectors 0 to the last (left empty), each with KeySet: a tap group in 1, a rev-tap group in 2, a freeze group in 3,
+	// and standard keys from sector 6 on, on the 3 x 3 grid, so that the judgements add up to the total.
+	static GameObject Chart(KhaosPlaying playing, string name, int sectors, int total)
+	{
+		GameObject chart = Make(name, null);
+		int left = total - 7;
+		for (int i = 0; i <= sectors; i++)
+		{
+			GameObject sector = Make(i + (i % 2 == 0 ? "_KeysR" : "_KeysL"), chart);
+			sector.AddComponent<KeySet>().KhaosPlayingScript = playing;
+			sector.SetActive(false);
+			if (i == 1)
+			{
+				GameObject group = Make("KeyTapGroup", sector, 0.6f, 2, 0);
+				Script<KeyTap>(KeyBox("KeyTap", group, 0), playing);
+				Make("TapBarEmpty", group, 0.4f, 0, 0);
+				Script<KeyTapSub>(Make("KeyTapSub", Script<KeyTapSubGroup>(KeyBox("KeyTapSubGroup", group, 0.4f), playing)), playing);
+				Script<KeyTapSub>(Make("KeyTapSubEnd", Script<KeyTapSubGroup>(KeyBox("KeyTapSubGroupEnd", group, 0.8f), playing)), playing);
+			}
+			else if (i == 2)
+			{
+				GameObject group = Make("KeyRevTapGroup", sector, 0.6f, 2, 0);
+				Script<KeyRevTap>(KeyBox("KeyRevTap", group, 0), playing);
+				Script<KeyFreezeSub>(Make("RevTapBarEmpty", group, 0.4f, 0, 0), playing);
+				Script<KeyTapSub>(Make("KeyRevTapSub", Script<KeyTapSubGroup>(KeyBox("KeyRevTapSubGroupStart", group, 0.8f), playing)), playing);
+			}
+			else if (i == 3)
+			{
+				GameObject group = Make("KeyFreezeGroup", sector, 0.6f, 2, 0);
+				Script<KeyFreeze>(KeyBox("KeyFreeze", group, 0), playing);
+				Script<KeyFreezeSub>(Make("KeyFreezeSub", group), playing);
+				GameObject imageGroup = KeyBox("KeyFreezeImageGroup", group, 0.8f);
+				imageGroup.collider.enabled = false;
+				Script<KeyFreezeSub>(Make("KeyFreezeImage", imageGroup), playing);
+				Make("FreezeBarEmpty", group, 0.4f, 0, 0);
+				Make("FreezeBar", group, 0.4f, 0, 0).SetActive(false);
+			}
+			else if (i >= 6 && i < sectors)
+			{
+				int count = (left + sectors - i - 1) / (sectors - i);
+				for (int k = 0; k < count; k++) Script<KeyStandard>(Box("KeyStandard", sector, 0.6f + 0.4f * (k / 3), 2 * (k % 3) - 2, 0, 0.38f, 1), playing);
+				left -= count;
+			}
+		}
+		return chart;
+	}
+
+	// A key part on the y 2 row of its group, with a box collider.
+	static GameObject KeyBox(string name, GameObject group, float x)
+	{
+		return Box(name, group, x, 0, 0, 0.38f, 1);
+	}
+
+	static GameObject Script<T>(GameObject go, KhaosPlaying playing) where T : MonoBehaviour
+	{
+		T key = go.AddComponent<T>();
+		typeof(T).GetField("KhaosPlayingScript").SetValue(key, playing);
+		return go;
 	}
 
 	static SoundManager SoundManager()

@@ -1,5 +1,6 @@
 // The base of the tests: a new game from Title, driven by the player's own commands, with its own prefs file and console.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -40,6 +41,68 @@ public class Game : IDisposable
 	protected void ToMusicSelection()
 	{
 		Run("wait 3", "tap UI_StartButton", "wait 1");
+	}
+
+	// From the music selection, the selected song on the selected difficulty, until its stage has loaded.
+	protected void ToStage()
+	{
+		Run("tap UI_BGSong_" + PreserveVar.lastPlayedSongID, "wait 0.5", "tap UI_Text_PLAY", "wait 1.6");
+		Assert.StartsWith("Stage", Application.loadedLevelName);
+	}
+
+	protected static float BarL
+	{
+		get { return GameObject.Find("BarLGroup").transform.position.x; }
+	}
+
+	// Runs frames until the first waiting key so named has the left bar at its x plus offset.
+	protected static GameObject WaitForBar(string name, float offset)
+	{
+		for (int i = 0; i < 60 * 200; i++)
+		{
+			GameObject key = Program.Find(name);
+			if (key != null && BarL >= key.transform.position.x + offset && BarL < key.transform.position.x + offset + 0.5f) return key;
+			Program.Frame();
+		}
+		throw new Exception("the bar never reached " + name);
+	}
+
+	static string[] keyNames = {"KeyStandard", "KeyTap", "KeyTapSubGroup", "KeyTapSubGroupEnd", "KeyRevTap", "KeyRevTapSubGroupStart", "KeyFreeze"};
+
+	// Plays to the results, touching each key for a frame as the left bar reaches its x plus offset, with four fingers.
+	protected void PlayAlong(float offset)
+	{
+		List<GameObject> touched = new List<GameObject>();
+		int[] lastUsed = {-9, -9, -9, -9};
+		List<Touch> touches = new List<Touch>();
+		for (int frame = 0; !console.ToString().Contains("Result Buttons Appeared"); frame++)
+		{
+			List<Touch> ending = touches;
+			touches = new List<Touch>();
+			foreach (GameObject key in Host.ActiveObjects())
+			{
+				float x = key.transform.position.x;
+				if (Array.IndexOf(keyNames, key.name) < 0 || touched.Contains(key) || !key.collider.enabled || BarL < x + offset || BarL > x + offset + 0.5f) continue;
+				int finger = 0;
+				while (finger < 4 && frame - lastUsed[finger] < 3) finger++;
+				if (finger == 4) break;
+				lastUsed[finger] = frame;
+				Touch touch = new Touch();
+				touch.fingerId = finger;
+				touch.position = key.transform.position;
+				touches.Add(touch);
+				touched.Add(key);
+			}
+			List<Touch> all = new List<Touch>(touches);
+			foreach (Touch touch in ending)
+			{
+				Touch end = touch;
+				end.phase = TouchPhase.Ended;
+				all.Add(end);
+			}
+			Host.touches = all.ToArray();
+			Program.Frame();
+		}
 	}
 
 	protected static GameObject Object(string name)
