@@ -75,7 +75,8 @@ public class Game : IDisposable
 		List<GameObject> touched = new List<GameObject>();
 		int[] lastUsed = {-9, -9, -9, -9};
 		List<Touch> touches = new List<Touch>();
-		for (int frame = 0; !console.ToString().Contains("Result Buttons Appeared"); frame++)
+		int results = console.ToString().Split("Result Buttons Appeared").Length;
+		for (int frame = 0; console.ToString().Split("Result Buttons Appeared").Length == results; frame++)
 		{
 			List<Touch> ending = touches;
 			touches = new List<Touch>();
