@@ -4,7 +4,6 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public int samples;
-		public int channels;
 		public int frequency;
 
 		public float length { get { return samples / (float)frequency; } }
@@ -14,7 +13,6 @@ namespace UnityEngine
 			AudioClip clip = new AudioClip();
 			clip.name = name;
 			clip.samples = lengthSamples;
-			clip.channels = channels;
 			clip.frequency = frequency;
 			return clip;
 		}

@@ -225,7 +225,6 @@ namespace UnityEngine
 		public Quaternion rotation
 		{
 			get { return Quaternion.identity; }
-			set { }
 		}
 
 		public Matrix4x4 worldToLocalMatrix

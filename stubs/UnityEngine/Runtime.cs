@@ -12,8 +12,6 @@ namespace UnityEngine
 		public static float timeScale = 1;
 		public static float deltaTime;
 
-		public static float time { get { return (float)now; } }
-
 		public static float realtimeSinceStartup { get { return (float)unscaled; } }
 
 		internal static void Advance(float dt)
@@ -207,12 +205,6 @@ namespace UnityEngine
 		{
 			if (values == null) Load();
 			return values.ContainsKey(key);
-		}
-
-		public static void DeleteAll()
-		{
-			values = new Dictionary<string, int>();
-			Save();
 		}
 	}
 }
