@@ -219,6 +219,19 @@ public class StageTests : Game
 	}
 
 	[Fact]
+	public void OneGoodAmongPerfectsIsClearedWithRankA()
+	{
+		ToMusicSelection();
+		ToStage();
+		WaitForBar("KeyTap", 0.85f);
+		Run("tap KeyTap");
+		PlayAlong(-0.1f);
+		Assert.NotNull(Object("UI_Cleared"));
+		Assert.Null(Object("UI_MasterCleared"));
+		Assert.NotNull(Object("UI_ResultRankA"));
+	}
+
+	[Fact]
 	public void WithBgaOffJudgeTextsComeFromTheSecondPrefabsAndParticlesGoSooner()
 	{
 		Run("wait 3", "tap UI_MenuButton", "wait 0.5", "tap UI_Text_BGA_ONOFF", "tap UI_Text_SAVE", "wait 0.5", "tap UI_StartButton", "wait 1");
