@@ -40,9 +40,7 @@ namespace UnityEngine
 		// A prefab: kept out of the scene, it never runs and no ray hits it; Instantiate copies it into the scene.
 		public static GameObject Prefab(GameObject go)
 		{
-			objects.Remove(go);
-			foreach (Component c in go.components) components.Remove(c);
-			foreach (Transform child in go.transform.children.ToArray()) Prefab(child.gameObject);
+			Unlist(go);
 			return go;
 		}
 
@@ -145,9 +143,15 @@ namespace UnityEngine
 			if (go.destroyed) return;
 			go.destroyed = true;
 			go.transform.parent = null;
+			Unlist(go);
+		}
+
+		// Takes an object and its children out of the scene: they no longer run, and no ray or Find reaches them.
+		static void Unlist(GameObject go)
+		{
 			objects.Remove(go);
 			foreach (Component c in go.components) components.Remove(c);
-			foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
+			foreach (Transform child in go.transform.children) Unlist(child.gameObject);
 		}
 
 		static object Call(Component c, string name)

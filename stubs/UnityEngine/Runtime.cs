@@ -164,6 +164,11 @@ namespace UnityEngine
 	{
 		static Dictionary<string, int> values;
 
+		static PlayerPrefs()
+		{
+			Load();
+		}
+
 		static string path
 		{
 			get { return Environment.GetEnvironmentVariable("PLAYERPREFS") ?? Path.Combine(AppContext.BaseDirectory, "playerprefs.txt"); }
@@ -189,21 +194,18 @@ namespace UnityEngine
 
 		public static int GetInt(string key)
 		{
-			if (values == null) Load();
 			int value;
 			return values.TryGetValue(key, out value) ? value : 0;
 		}
 
 		public static void SetInt(string key, int value)
 		{
-			if (values == null) Load();
 			values[key] = value;
 			Save();
 		}
 
 		public static bool HasKey(string key)
 		{
-			if (values == null) Load();
 			return values.ContainsKey(key);
 		}
 	}

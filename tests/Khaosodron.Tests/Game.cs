@@ -55,13 +55,20 @@ public class Game : IDisposable
 		get { return GameObject.Find("BarLGroup").transform.position.x; }
 	}
 
+	// Whether the left bar has just reached the key's x plus offset (within half a unit past it).
+	static bool Reached(GameObject key, float bar, float offset)
+	{
+		float x = key.transform.position.x + offset;
+		return bar >= x && bar < x + 0.5f;
+	}
+
 	// Runs frames until the first waiting key so named has the left bar at its x plus offset.
 	protected static GameObject WaitForBar(string name, float offset)
 	{
 		for (int i = 0; i < 60 * 200; i++)
 		{
 			GameObject key = Program.Find(name);
-			if (key != null && BarL >= key.transform.position.x + offset && BarL < key.transform.position.x + offset + 0.5f) return key;
+			if (key != null && Reached(key, BarL, offset)) return key;
 			Program.Frame();
 		}
 		throw new Exception("the bar never reached " + name);
@@ -80,10 +87,10 @@ public class Game : IDisposable
 		{
 			List<Touch> ending = touches;
 			touches = new List<Touch>();
+			float bar = BarL;
 			foreach (GameObject key in Host.ActiveObjects())
 			{
-				float x = key.transform.position.x;
-				if (Array.IndexOf(keyNames, key.name) < 0 || touched.Contains(key) || !key.collider.enabled || BarL < x + offset || BarL > x + offset + 0.5f) continue;
+				if (Array.IndexOf(keyNames, key.name) < 0 || touched.Contains(key) || !key.collider.enabled || !Reached(key, bar, offset)) continue;
 				int finger = 0;
 				while (finger < 4 && frame - lastUsed[finger] < 3) finger++;
 				if (finger == 4) break;
