@@ -6,6 +6,7 @@ using UnityEngine;
 public static class Program
 {
 	public const float FrameTime = 1f / 60;
+	const string Usage = "commands: wait S, tap NAME, swipe NAME DX DY, hold NAME S, escape, show";
 	static int loadsSeen;
 
 	public static void Main()
@@ -28,6 +29,11 @@ public static class Program
 	{
 		string[] words = command.Split(new char[] {' '}, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) return;
+		if (!Complete(words))
+		{
+			Console.WriteLine(Usage);
+			return;
+		}
 		if (words[0] == "wait") Wait(Number(words[1]));
 		else if (words[0] == "escape")
 		{
@@ -57,7 +63,7 @@ public static class Program
 			}
 			Touch(spot, TouchPhase.Ended);
 		}
-		else Console.WriteLine("commands: wait S, tap NAME, swipe NAME DX DY, hold NAME S, escape, show");
+		else Console.WriteLine(Usage);
 	}
 
 	public static void Frame()
@@ -110,6 +116,18 @@ public static class Program
 	static int Frames(float seconds)
 	{
 		return (int)Math.Round(seconds / FrameTime);
+	}
+
+	// Whether the command has all its words, and numbers where it takes them.
+	static bool Complete(string[] words)
+	{
+		int count = words[0] == "swipe" ? 4 : words[0] == "hold" ? 3 : words[0] == "wait" || words[0] == "tap" ? 2 : 1;
+		float number;
+		for (int i = words[0] == "wait" ? 1 : 2; i < count && i < words.Length; i++)
+		{
+			if (!float.TryParse(words[i], NumberStyles.Float, CultureInfo.InvariantCulture, out number)) return false;
+		}
+		return words.Length >= count;
 	}
 
 	static float Number(string word)

@@ -15,6 +15,11 @@ namespace UnityEngine
 			return (float)Math.Round(f);
 		}
 
+		public static float Ceil(float f)
+		{
+			return (float)Math.Ceiling(f);
+		}
+
 		public static float Clamp01(float value)
 		{
 			return value < 0 ? 0 : value > 1 ? 1 : value;

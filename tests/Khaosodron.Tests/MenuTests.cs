@@ -28,7 +28,9 @@ public class MenuTests : Game
 	{
 		ToMusicSelection();
 		Assert.Equal("Song1", Music.clip.name);
-		Run("swipe UI_BGSong_1 -200 0", "wait 1");
+		Run("swipe UI_BGSong_1 -200 0", "wait 0.2");
+		Assert.InRange(Music.volume, 0.3f, 0.7f);
+		Run("wait 0.8");
 		Assert.Equal("Comet Night", Text("UI_Text_SongTitle"));
 		Assert.Equal("150", Text("UI_Text_BPM_Number"));
 		Assert.NotNull(Object("UI_StarLevelFull2"));

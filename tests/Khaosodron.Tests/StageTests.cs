@@ -62,6 +62,36 @@ public class StageTests : Game
 		Assert.Null(Object("perfectHitRed(Clone)"));
 	}
 
+	static Touch Finger(int id, float x, float y, TouchPhase phase)
+	{
+		Touch touch = new Touch();
+		touch.fingerId = id;
+		touch.position = new Vector2(x, y);
+		touch.phase = phase;
+		return touch;
+	}
+
+	static void Fingers(params Touch[] touches)
+	{
+		Host.touches = touches;
+		Program.Frame();
+	}
+
+	[Fact]
+	public void AFingerSlidingOntoAKeyHitsItAfterAnotherFingerLifts()
+	{
+		ToMusicSelection();
+		ToStage();
+		GameObject key = WaitForBar("KeyStandard", -0.2f);
+		float x = key.transform.position.x, y = key.transform.position.y;
+		Fingers(Finger(0, x - 40, y, TouchPhase.Began), Finger(1, x - 40, y, TouchPhase.Began));
+		Fingers(Finger(0, x - 40, y, TouchPhase.Ended), Finger(1, x - 40, y, TouchPhase.Stationary));
+		Fingers(Finger(1, x - 40, y, TouchPhase.Stationary));
+		Fingers(Finger(1, x, y, TouchPhase.Moved));
+		Fingers(Finger(1, x, y, TouchPhase.Stationary));
+		Assert.Equal("1", Text("APerfectCount3DText"));
+	}
+
 	[Theory]
 	[InlineData(0.85f, "AGoodCount3DText", "GOOD")]
 	[InlineData(1.12f, "ABadCount3DText", "BAD")]
@@ -132,6 +162,20 @@ public class StageTests : Game
 		Assert.Equal("6", Text("AMissCount3DText"));
 	}
 
+	// Whether every key's loop runs at the song's present speed, where a key has set it.
+	static bool LoopsAtPresentSpeed()
+	{
+		foreach (GameObject go in Host.ActiveObjects())
+		{
+			if (go.animation == null) continue;
+			foreach (string loop in new string[] {"KeyLoop_Animation", "KeyLoopNC_Animation", "KeyTapSubGroup_Animation"})
+			{
+				if (go.animation[loop].speed != 1 && go.animation[loop].speed != KhaosPlaying.playFactor) return false;
+			}
+		}
+		return true;
+	}
+
 	[Fact]
 	public void TempoChangesOfSongSevenPlayThroughToResults()
 	{
@@ -147,6 +191,7 @@ public class StageTests : Game
 			int next = shown.Count;
 			if (Object(next + (next % 2 == 0 ? "_KeysR" : "_KeysL")) != null) shown.Add(next);
 			if (tempos.Count == 0 || tempos[tempos.Count - 1] != KhaosPlaying.playFactor * 60) tempos.Add(KhaosPlaying.playFactor * 60);
+			else Assert.True(LoopsAtPresentSpeed());
 		}
 		Assert.Equal(45, shown.Count);
 		Assert.Equal(new float[] {100, 110, 120, 130, 140, 150}, tempos);

@@ -17,5 +17,7 @@ public class TitleTests : Game
 		Assert.Equal(0, PlayerPrefs.GetInt("Pref_Song10_Easy"));
 		Assert.NotNull(Object("PreserveVar"));
 		Assert.Equal("Dark Rose", PreserveVar.song[10, 0]);
+		Run("wait", "swipe UI_StartButton 200", "hold UI_StartButton x");
+		Assert.Equal(3, console.ToString().Split("commands: wait S").Length - 1);
 	}
 }

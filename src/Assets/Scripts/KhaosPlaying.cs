@@ -1298,7 +1298,10 @@ public class KhaosPlaying : MonoBehaviour
 					freezeCountPrev[_touch.fingerId] = 0;
 					PerfectJudge3DTextUpdate ();
 					Instantiate (perfectHitBlue, keyHeadStandard.transform.position, transform.rotation);
-					Instantiate (Perfect3DText, keyHeadStandard.transform.position, transform.rotation);
+					if (BGAPlay == 0)
+						Instantiate (Perfect3DText2, keyHeadStandard.transform.position, transform.rotation);
+					else
+						Instantiate (Perfect3DText, keyHeadStandard.transform.position, transform.rotation);
 					
 					key.animation["KeyEnd_Animation2"].speed = playFactor;
 					key.animation.Play ("KeyEnd_Animation2");
@@ -1444,10 +1447,10 @@ public class KhaosPlaying : MonoBehaviour
 		{
 			if (Input.touchCount <= 4)
 			{
-				coordinate [i] = new Vector2(Input.GetTouch (i).position.x, Input.GetTouch (i).position.y);
+				coordinate [Input.GetTouch (i).fingerId] = new Vector2(Input.GetTouch (i).position.x, Input.GetTouch (i).position.y);
 				counter[Input.GetTouch (i).fingerId] += 1;
 				if (counter [Input.GetTouch (i).fingerId] <= 1)
-					coordinatePrev [i] = new Vector2 (Input.GetTouch (i).position.x, Input.GetTouch (i).position.y);
+					coordinatePrev [Input.GetTouch (i).fingerId] = new Vector2 (Input.GetTouch (i).position.x, Input.GetTouch (i).position.y);
 			}
 		}
 		

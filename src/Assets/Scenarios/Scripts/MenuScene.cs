@@ -155,7 +155,7 @@ public class MenuScene : MonoBehaviour
                 dY = dY * 3;
                 y1 = touch.position.y;
                 Vector3 recordPosition = recordSets.transform.position;
-                float maxY = (Mathf.Round((float) (PreserveVar.howManySong / 2)) - 3) * 175;
+                float maxY = (Mathf.Ceil(PreserveVar.howManySong / 2f) - 3) * 175;
                 if (!(recordPosition.y + dY > 0)) recordPosition.y = 0;
                 else if (!(recordPosition.y + dY < maxY)) recordPosition.y = maxY;
                 else recordPosition.y = recordPosition.y + dY;
@@ -166,7 +166,7 @@ public class MenuScene : MonoBehaviour
                 dY = touch.position.y - y1;
                 y1 = touch.position.y;
                 Vector3 recordPosition = recordSets.transform.position;
-                float maxY = (Mathf.Round((float) (PreserveVar.howManySong / 2)) - 3) * 175;
+                float maxY = (Mathf.Ceil(PreserveVar.howManySong / 2f) - 3) * 175;
                 if (!(recordPosition.y + dY > 0)) recordPosition.y = 0;
                 else if (!(recordPosition.y + dY < maxY)) recordPosition.y = maxY;
                 else recordPosition.y = recordPosition.y + dY;
@@ -283,7 +283,6 @@ public class MenuScene : MonoBehaviour
                         if (PreserveVar.lastPlayedSongID == PreserveVar.howManySong) PreserveVar.lastPlayedSongID = 1;
                         else PreserveVar.lastPlayedSongID++;
                         StartCoroutine_Auto(SongBGSlideLeft());
-                        StartCoroutine_Auto(ChangeBGM());
                     }
                     else if (dX < 0)
                     {

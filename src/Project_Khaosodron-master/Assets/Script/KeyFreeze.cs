@@ -47,10 +47,10 @@ public class KeyFreeze : MonoBehaviour {
 	
 	public virtual void Update () {
 		
-        if(KhaosPlaying.playFactorChange == true){
+        if(playFactor != KhaosPlaying.playFactor){
 
         animation["KeyLoop_Animation"].speed = KhaosPlaying.playFactor;
-        KhaosPlaying.playFactorChange = false;
+        playFactor = KhaosPlaying.playFactor;
 
         }
 

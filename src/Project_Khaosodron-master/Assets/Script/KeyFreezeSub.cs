@@ -43,10 +43,10 @@ public class KeyFreezeSub : MonoBehaviour {
 	
 	public virtual void Update () {
 	
-        if(KhaosPlaying.playFactorChange == true){
+        if(playFactor != KhaosPlaying.playFactor){
 
         animation["KeyLoopNC_Animation"].speed = KhaosPlaying.playFactor;
-        KhaosPlaying.playFactorChange = false;
+        playFactor = KhaosPlaying.playFactor;
 
         }
 

@@ -45,10 +45,10 @@ public class KeyTapSub : MonoBehaviour
 	public virtual void Update () 
 	{
 		//노트 플레이 시간 변경에 따라 애니메이션 속도 조정
-		if(KhaosPlaying.playFactorChange == true)
+		if(playFactor != KhaosPlaying.playFactor)
 		{
 			animation["KeyLoop_Animation"].speed = KhaosPlaying.playFactor;
-			KhaosPlaying.playFactorChange = false;
+			playFactor = KhaosPlaying.playFactor;
 		}
 		
 		//각 노트 치기 시점 체크

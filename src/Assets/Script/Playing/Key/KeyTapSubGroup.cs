@@ -31,10 +31,10 @@ public class KeyTapSubGroup : MonoBehaviour
 	public virtual void Update () 
 	{
 		//노트 플레이 시간 변경에 따라 애니메이션 속도 조정
-		if(KhaosPlaying.playFactorChange == true)
+		if(playFactor != KhaosPlaying.playFactor)
 		{
 			animation["KeyTapSubGroup_Animation"].speed = KhaosPlaying.playFactor;
-			KhaosPlaying.playFactorChange = false;
+			playFactor = KhaosPlaying.playFactor;
 		}
 		
 		//각 노트가 화면에 나타나는 시점 체크 및 애니메이션 재생
