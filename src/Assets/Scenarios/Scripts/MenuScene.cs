@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -8,15 +7,15 @@ public class MenuScene : MonoBehaviour
 {
     public virtual void Awake()
     {
-        global::UnityEngine.Time.timeScale = 1f;
+        Time.timeScale = 1f;
         clicked = 1;
-        if (global::PreserveVar.lastPlayedSongID == 0)
+        if (PreserveVar.lastPlayedSongID == 0)
         {
             selectedBGNumber = 0;
         }
-        else if (global::PreserveVar.lastPlayedSongID > 0)
+        else if (PreserveVar.lastPlayedSongID > 0)
         {
-            selectedBGNumber = global::PreserveVar.lastPlayedSongID - 1;
+            selectedBGNumber = PreserveVar.lastPlayedSongID - 1;
         }
         SongBGPosition();
         LoadStarLevel();
@@ -27,39 +26,36 @@ public class MenuScene : MonoBehaviour
 
     public virtual void Start()
     {
-        bool i = true;
-        optionBGA = global::UnityEngine.PlayerPrefs.GetInt("Pref_OptionBGA");
-        optionSFX = global::UnityEngine.PlayerPrefs.GetInt("Pref_OptionSFX");
+        optionBGA = PlayerPrefs.GetInt("Pref_OptionBGA");
+        optionSFX = PlayerPrefs.GetInt("Pref_OptionSFX");
         if (optionSFX == 1) UI_Text_SFX_ONOFF.text = "ON";
         else if (optionSFX == 0) UI_Text_SFX_ONOFF.text = "OFF";
         if (optionBGA == 1) UI_Text_BGA_ONOFF.text = "ON";
         else if (optionBGA == 0) UI_Text_BGA_ONOFF.text = "OFF";
-        if (global::PreserveVar.restart == i)
+        if (PreserveVar.restart)
         {
-            ((Component) this).audio.Play();
+            audio.Play();
             PlayMainMenuAnimations();
         }
-        else if (!(global::PreserveVar.restart))
+        else if (!PreserveVar.restart)
         {
             MainBGBottom.SetActive(false);
             OtherToMusicSelection();
         }
-        if (global::PreserveVar.selectedDifficulty == 0) UI_Easy.animation.Play("DifficultySelectedBlink");
-        else if (global::PreserveVar.selectedDifficulty == 1) UI_Hard.animation.Play("DifficultySelectedBlink");
-        else if (global::PreserveVar.selectedDifficulty == 2) UI_Khaos.animation.Play("DifficultySelectedBlink");
+        if (PreserveVar.selectedDifficulty == 0) UI_Easy.animation.Play("DifficultySelectedBlink");
+        else if (PreserveVar.selectedDifficulty == 1) UI_Hard.animation.Play("DifficultySelectedBlink");
+        else if (PreserveVar.selectedDifficulty == 2) UI_Khaos.animation.Play("DifficultySelectedBlink");
     }
 
     public virtual void Update()
     {
-        if (global::UnityEngine.Input.GetKeyUp(KeyCode.Escape)) global::UnityEngine.Application.Quit();
-        if (global::UnityEngine.Input.touchCount > 0 && global::UnityEngine.Input.touchCount < 2)
+        if (Input.GetKeyUp(KeyCode.Escape)) Application.Quit();
+        if (Input.touchCount > 0 && Input.touchCount < 2)
         {
-            int i = 0;
-            global::UnityEngine.Touch[] x = global::UnityEngine.Input.touches;
-            for (int y = ((Array)x).Length; i < y; i++)
+            foreach (Touch touch in Input.touches)
             {
-                ray = Camera.main.ScreenPointToRay((global::UnityEngine.Vector3) global::UnityEngine.Input.touches[0].position);
-                if (Physics.Raycast(ray, out rayCastHit)) StartCoroutine_Auto(CheckSelected(x[i]));
+                ray = Camera.main.ScreenPointToRay(Input.touches[0].position);
+                if (Physics.Raycast(ray, out rayCastHit)) StartCoroutine_Auto(CheckSelected(touch));
             }
         }
         MusicCheck();
@@ -70,7 +66,7 @@ public class MenuScene : MonoBehaviour
         MusicBegan = true;
     }
 
-    public virtual global::System.Collections.IEnumerator CheckSelected(global::UnityEngine.Touch touch)
+    public virtual IEnumerator CheckSelected(Touch touch)
     {
         worldSpaceHitPoint = rayCastHit.point;
         localSpaceHitPoint = rayCastHit.transform.worldToLocalMatrix.MultiplyPoint(worldSpaceHitPoint);
@@ -96,9 +92,9 @@ public class MenuScene : MonoBehaviour
             Vector3 storyPosition = UI_StoryMenu.transform.position;
             storyPosition.z = 350;
             UI_StoryMenu.transform.position = storyPosition;
-            ((Component) this).audio.clip = MainThemeLooping;
-            ((Component) this).audio.loop = true;
-            ((Component) this).audio.Play();
+            audio.clip = MainThemeLooping;
+            audio.loop = true;
+            audio.Play();
             MusicBegan = false;
             MusicLooping = true;
             StartCoroutine_Auto(AudioFadeIn());
@@ -318,57 +314,56 @@ public class MenuScene : MonoBehaviour
 
     public virtual void DifficultyCheck()
     {
-        if (((global::UnityEngine.Object) rayCastHit.transform).name == "UI_Easy")
+        if (rayCastHit.transform.name == "UI_Easy")
         {
             UI_Easy.animation.Play("DifficultySelectedBlink");
             UI_Hard.animation.Play("DifficultySelectedBlink2");
             UI_Khaos.animation.Play("DifficultySelectedBlink2");
-            global::PreserveVar.selectedDifficulty = 0;
+            PreserveVar.selectedDifficulty = 0;
         }
-        else if (((global::UnityEngine.Object) rayCastHit.transform).name == "UI_Hard")
+        else if (rayCastHit.transform.name == "UI_Hard")
         {
             UI_Hard.animation.Play("DifficultySelectedBlink");
             UI_Easy.animation.Play("DifficultySelectedBlink2");
             UI_Khaos.animation.Play("DifficultySelectedBlink2");
-            global::PreserveVar.selectedDifficulty = 1;
+            PreserveVar.selectedDifficulty = 1;
         }
-        else if (((global::UnityEngine.Object) rayCastHit.transform).name == "UI_Khaos")
+        else if (rayCastHit.transform.name == "UI_Khaos")
         {
             UI_Khaos.animation.Play("DifficultySelectedBlink");
             UI_Easy.animation.Play("DifficultySelectedBlink2");
             UI_Hard.animation.Play("DifficultySelectedBlink2");
-            global::PreserveVar.selectedDifficulty = 2;
+            PreserveVar.selectedDifficulty = 2;
         }
     }
 
     public virtual void MusicCheck()
     {
-        bool i = true;
-        if (global::PreserveVar.restart == i)
+        if (PreserveVar.restart)
         {
-            if (MusicBegan == i)
+            if (MusicBegan)
             {
-                if (!(((Component) this).audio.timeSamples <
-                      ((Component) this).audio.clip.frequency * ((Component) this).audio.clip.length))
+                if (!(audio.timeSamples <
+                      audio.clip.frequency * audio.clip.length))
                 {
-                    ((Component) this).audio.clip = MainThemeLooping;
-                    ((Component) this).audio.loop = true;
-                    ((Component) this).audio.Play();
+                    audio.clip = MainThemeLooping;
+                    audio.loop = true;
+                    audio.Play();
                     MusicBegan = false;
                     MusicLooping = true;
                 }
             }
-            else if (MusicSelection == i && ((Component) this).audio.timeSamples >=
-                     int.Parse(global::PreserveVar.song[global::PreserveVar.lastPlayedSongID, 10]) *
-                     ((Component) this).audio.clip.frequency && !(StopBGM))
+            else if (MusicSelection && audio.timeSamples >=
+                     int.Parse(PreserveVar.song[PreserveVar.lastPlayedSongID, 10]) *
+                     audio.clip.frequency && !StopBGM)
             {
                 StopBGM = true;
                 StartCoroutine_Auto(ChangeBGM());
             }
         }
-        else if (!(global::PreserveVar.restart) && ((Component) this).audio.timeSamples >=
-                 int.Parse(global::PreserveVar.song[global::PreserveVar.lastPlayedSongID, 10]) *
-                 ((Component) this).audio.clip.frequency && !(StopBGM))
+        else if (!PreserveVar.restart && audio.timeSamples >=
+                 int.Parse(PreserveVar.song[PreserveVar.lastPlayedSongID, 10]) *
+                 audio.clip.frequency && !StopBGM)
         {
             StopBGM = true;
             StartCoroutine_Auto(ChangeBGM());
@@ -394,63 +389,63 @@ public class MenuScene : MonoBehaviour
         UI_StartButton.animation.PlayQueued("UI_StartButtonLoop");
     }
 
-    public virtual global::System.Collections.IEnumerator AudioFadeOut()
+    public virtual IEnumerator AudioFadeOut()
     {
         int i = 0;
         while (i < 10)
         {
-            ((Component) this).gameObject.audio.volume = ((Component) this).audio.volume - 0.1f;
+            gameObject.audio.volume = audio.volume - 0.1f;
             yield return new WaitForSeconds(0.1f);
             i++;
         }
     }
 
-    public virtual global::System.Collections.IEnumerator AudioFadeIn()
+    public virtual IEnumerator AudioFadeIn()
     {
         int i = 0;
         while (i < 10)
         {
-            ((Component) this).gameObject.audio.volume = ((Component) this).audio.volume + 0.1f;
+            gameObject.audio.volume = audio.volume + 0.1f;
             yield return new WaitForSeconds(0.1f);
             i++;
         }
     }
 
-    public virtual global::System.Collections.IEnumerator ChangeBGM()
+    public virtual IEnumerator ChangeBGM()
     {
         int i = 0;
         while (i < 10)
         {
-            ((Component) this).gameObject.audio.volume = ((Component) this).audio.volume - 0.1f;
+            gameObject.audio.volume = audio.volume - 0.1f;
             yield return new WaitForSeconds(0.05f);
             i++;
         }
-        ((Component) this).audio.clip = SongsBGM[global::PreserveVar.lastPlayedSongID - 1];
-        ((Component) this).audio.loop = false;
-        ((Component) this).audio.timeSamples =
-            int.Parse(global::PreserveVar.song[global::PreserveVar.lastPlayedSongID, 9]) *
-            ((Component) this).audio.clip.frequency;
-        ((Component) this).audio.Play();
+        audio.clip = SongsBGM[PreserveVar.lastPlayedSongID - 1];
+        audio.loop = false;
+        audio.timeSamples =
+            int.Parse(PreserveVar.song[PreserveVar.lastPlayedSongID, 9]) *
+            audio.clip.frequency;
+        audio.Play();
         int j = 0;
         while (j < 10)
         {
-            ((Component) this).gameObject.audio.volume = ((Component) this).audio.volume + 0.1f;
+            gameObject.audio.volume = audio.volume + 0.1f;
             yield return new WaitForSeconds(0.05f);
             j++;
         }
         StopBGM = false;
     }
 
-    public virtual global::System.Collections.IEnumerator MainToStory()
+    public virtual IEnumerator MainToStory()
     {
         UI_StoryMenu.SetActive(true);
         UI_StoryButton.animation["UI_StoryButtonSelected"].speed = 1f;
         UI_StoryButton.animation["UI_StoryButtonSelected"].time = 0f;
         UI_StoryButton.animation.Play("UI_StoryButtonSelected");
         yield return new WaitForSeconds(UI_StoryButton.animation["UI_StoryButtonSelected"].clip.length + 0.5f);
-        ((Component) this).audio.clip = StoryBGM;
-        ((Component) this).audio.loop = false;
-        ((Component) this).audio.Play();
+        audio.clip = StoryBGM;
+        audio.loop = false;
+        audio.Play();
         clicked--;
         UI_StoryMenu.animation["Story"].speed = 1f;
         UI_StoryMenu.animation["Story"].time = 0f;
@@ -467,9 +462,9 @@ public class MenuScene : MonoBehaviour
         Vector3 storyPosition = UI_StoryMenu.transform.position;
         storyPosition.z = 350;
         UI_StoryMenu.transform.position = storyPosition;
-        ((Component) this).audio.clip = MainThemeLooping;
-        ((Component) this).audio.loop = true;
-        ((Component) this).audio.Play();
+        audio.clip = MainThemeLooping;
+        audio.loop = true;
+        audio.Play();
         MusicBegan = false;
         MusicLooping = true;
         StartCoroutine_Auto(AudioFadeIn());
@@ -477,7 +472,7 @@ public class MenuScene : MonoBehaviour
         UI_StoryBack.collider.enabled = true;
     }
 
-    public virtual global::System.Collections.IEnumerator MainToQuestion()
+    public virtual IEnumerator MainToQuestion()
     {
         LoadWhiteFadeIn();
         yield return new WaitForSeconds(0.5f);
@@ -486,7 +481,7 @@ public class MenuScene : MonoBehaviour
         StartCoroutine_Auto(LoadWhiteFadeOut());
     }
 
-    public virtual global::System.Collections.IEnumerator MainToRecord()
+    public virtual IEnumerator MainToRecord()
     {
         UI_RecordButton.animation["UI_RecordButtonSelected"].speed = 1f;
         UI_RecordButton.animation["UI_RecordButtonSelected"].time = 0f;
@@ -499,7 +494,7 @@ public class MenuScene : MonoBehaviour
         StartCoroutine_Auto(LoadWhiteFadeOut());
     }
 
-    public virtual global::System.Collections.IEnumerator MainToMusicSelection()
+    public virtual IEnumerator MainToMusicSelection()
     {
         UI_RecordButton.animation["UI_RecordButtonFlyRight"].speed = -1f;
         UI_RecordButton.animation["UI_RecordButtonFlyRight"].time =
@@ -525,7 +520,7 @@ public class MenuScene : MonoBehaviour
         UI_MusicSelection.SetActive(true);
         yield return new WaitForSeconds(0.15f);
         StartCoroutine_Auto(LoadWhiteFadeOut());
-        ((Component) UI_TextHighScore).gameObject.SetActive(true);
+        UI_TextHighScore.gameObject.SetActive(true);
         MusicSelection = true;
         PreserveVar.restart = false;
     }
@@ -538,32 +533,16 @@ public class MenuScene : MonoBehaviour
         UI_BackButton.animation.Play("UI_BackButtonInPos");
         UI_MenuButton.animation["UI_MenuButtonFlyDown"].time = UI_MenuButton.animation["UI_MenuButtonFlyDown"].length;
         UI_MenuButton.animation.Play("UI_MenuButtonFlyDown");
-        Transform i = UI_GameTitle.transform.Find("UI_GameTitle1");
-        ((Component) i).gameObject.SetActive(false);
-        int x = 0;
-        Vector3 y = UI_GameTitle.transform.position;
-        float z;
-        Vector3 @as;
-        float h;
-        Vector3 @do;
-        float ha;
-        y.y = ha = x;
-        Vector3 hb;
-        UI_GameTitle.transform.position = hb = y;
-        z = 1.2f;
-        @as = UI_GameTitle.transform.localScale;
-        float hc;
-        @as.x = hc = z;
-        Vector3 hd;
-        UI_GameTitle.transform.localScale = hd = @as;
-        h = 1.2f;
-        @do = UI_GameTitle.transform.localScale;
-        float he;
-        @do.y = he = h;
-        Vector3 hf;
-        UI_GameTitle.transform.localScale = hf = @do;
+        UI_GameTitle.transform.Find("UI_GameTitle1").gameObject.SetActive(false);
+        Vector3 titlePosition = UI_GameTitle.transform.position;
+        titlePosition.y = 0;
+        UI_GameTitle.transform.position = titlePosition;
+        Vector3 titleScale = UI_GameTitle.transform.localScale;
+        titleScale.x = 1.2f;
+        titleScale.y = 1.2f;
+        UI_GameTitle.transform.localScale = titleScale;
         UI_MusicSelection.SetActive(true);
-        ((Component) UI_TextHighScore).gameObject.SetActive(true);
+        UI_TextHighScore.gameObject.SetActive(true);
     }
 
     public virtual void LoadWhiteFadeIn()
@@ -574,7 +553,7 @@ public class MenuScene : MonoBehaviour
         UI_Fade.animation.Play("UI_WhiteFadeIn");
     }
 
-    public virtual global::System.Collections.IEnumerator LoadWhiteFadeOut()
+    public virtual IEnumerator LoadWhiteFadeOut()
     {
         UI_Fade.animation["UI_WhiteFadeIn"].speed = -1f;
         UI_Fade.animation["UI_WhiteFadeIn"].time = UI_Fade.animation["UI_WhiteFadeIn"].length;
@@ -585,10 +564,10 @@ public class MenuScene : MonoBehaviour
 
     public virtual void BackToMain()
     {
-        global::UnityEngine.Application.LoadLevel("MainMenu");
+        Application.LoadLevel("MainMenu");
     }
 
-    public virtual global::System.Collections.IEnumerator SongBGSlideLeft()
+    public virtual IEnumerator SongBGSlideLeft()
     {
         GearRotateLeft();
         songList[selectedBGNumber].animation["SongSelect_3"].speed = 1f;
@@ -642,7 +621,7 @@ public class MenuScene : MonoBehaviour
         }
     }
 
-    public virtual global::System.Collections.IEnumerator SongBGSlideRight()
+    public virtual IEnumerator SongBGSlideRight()
     {
         GearRotateRight();
         Transform selectedBG = rayCastHit.transform;
@@ -699,10 +678,7 @@ public class MenuScene : MonoBehaviour
 
     public virtual void ConvertToInt(string stringContainingNumber)
     {
-        string i = stringContainingNumber;
-        string x = "UI_BGSong_";
-        i = i.Replace(x, string.Empty);
-        selectedBGNumber = global::UnityScript.Lang.UnityBuiltins.parseInt(i) - 1;
+        selectedBGNumber = int.Parse(stringContainingNumber.Replace("UI_BGSong_", string.Empty)) - 1;
     }
 
     public virtual void GearRotateRight()
@@ -752,14 +728,14 @@ public class MenuScene : MonoBehaviour
         songList[selectedBGNumber].animation["SongSelect_2"].time =
             songList[selectedBGNumber].animation["SongSelect_2"].length;
         songList[selectedBGNumber].animation.Play("SongSelect_2");
-        if (selectedBGNumber < ((Array) songList).Length - 1)
+        if (selectedBGNumber < songList.Length - 1)
         {
             songList[selectedBGNumber + 1].animation["SongSelect_1"].speed = 1f;
             songList[selectedBGNumber + 1].animation["SongSelect_1"].time =
                 songList[selectedBGNumber + 1].animation["SongSelect_1"].length;
             songList[selectedBGNumber + 1].animation.Play("SongSelect_1");
         }
-        else if (selectedBGNumber == ((Array) songList).Length - 1)
+        else if (selectedBGNumber == songList.Length - 1)
         {
             songList[0].animation["SongSelect_1"].speed = 1f;
             songList[0].animation["SongSelect_1"].time = songList[0].animation["SongSelect_1"].length;
@@ -767,10 +743,10 @@ public class MenuScene : MonoBehaviour
         }
         if (selectedBGNumber == 0)
         {
-            songList[((Array) songList).Length - 1].animation["SongSelect_3"].speed = 1f;
-            songList[((Array) songList).Length - 1].animation["SongSelect_3"].time =
-                songList[((Array) songList).Length - 1].animation["SongSelect_3"].length;
-            songList[((Array) songList).Length - 1].animation.Play("SongSelect_3");
+            songList[songList.Length - 1].animation["SongSelect_3"].speed = 1f;
+            songList[songList.Length - 1].animation["SongSelect_3"].time =
+                songList[songList.Length - 1].animation["SongSelect_3"].length;
+            songList[songList.Length - 1].animation.Play("SongSelect_3");
         }
         else if (selectedBGNumber > 0)
         {
@@ -781,17 +757,17 @@ public class MenuScene : MonoBehaviour
         }
         if (selectedBGNumber == 0)
         {
-            songList[((Array) songList).Length - 2].animation["SongSelect_4"].speed = 1f;
-            songList[((Array) songList).Length - 2].animation["SongSelect_4"].time =
-                songList[((Array) songList).Length - 2].animation["SongSelect_4"].length;
-            songList[((Array) songList).Length - 2].animation.Play("SongSelect_4");
+            songList[songList.Length - 2].animation["SongSelect_4"].speed = 1f;
+            songList[songList.Length - 2].animation["SongSelect_4"].time =
+                songList[songList.Length - 2].animation["SongSelect_4"].length;
+            songList[songList.Length - 2].animation.Play("SongSelect_4");
         }
         else if (selectedBGNumber == 1)
         {
-            songList[((Array) songList).Length - 1].animation["SongSelect_4"].speed = 1f;
-            songList[((Array) songList).Length - 1].animation["SongSelect_4"].time =
-                songList[((Array) songList).Length - 1].animation["SongSelect_4"].length;
-            songList[((Array) songList).Length - 1].animation.Play("SongSelect_4");
+            songList[songList.Length - 1].animation["SongSelect_4"].speed = 1f;
+            songList[songList.Length - 1].animation["SongSelect_4"].time =
+                songList[songList.Length - 1].animation["SongSelect_4"].length;
+            songList[songList.Length - 1].animation.Play("SongSelect_4");
         }
         else if (selectedBGNumber > 1)
         {
@@ -804,171 +780,125 @@ public class MenuScene : MonoBehaviour
 
     public virtual void CheckSongStatus()
     {
-        int i = global::PreserveVar.lastPlayedSongID;
-        int x = global::PreserveVar.selectedDifficulty;
-        object y = null;
-        if (x == 0) y = "_Easy";
-        else if (x == 1) y = "_Hard";
-        else if (x == 2) y = "_Khaos";
-        if (global::UnityEngine.PlayerPrefs.GetInt(
-                global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                    global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Pref_Song", i), y)) == 1)
+        int ID = PreserveVar.lastPlayedSongID;
+        int DIF = PreserveVar.selectedDifficulty;
+        string DIF2 = null;
+        if (DIF == 0) DIF2 = "_Easy";
+        else if (DIF == 1) DIF2 = "_Hard";
+        else if (DIF == 2) DIF2 = "_Khaos";
+        if (PlayerPrefs.GetInt("Pref_Song" + ID + DIF2) == 1)
         {
             UI_SongSelectedMenu.SetActive(true);
             UI_SongUnlockMenu.SetActive(false);
             UI_SubMenu.SetActive(false);
         }
-        else if (global::UnityEngine.PlayerPrefs.GetInt(
-                     global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                         global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Pref_Song", i), y)) == 0)
+        else if (PlayerPrefs.GetInt("Pref_Song" + ID + DIF2) == 0)
         {
             UI_SongSelectedMenu.SetActive(false);
             UI_SongUnlockMenu.SetActive(true);
             UI_SubMenu.SetActive(false);
-            if (x == 0)
+            if (DIF == 0)
             {
-                requireDiamond = 5 * global::UnityEngine.PlayerPrefs.GetInt("Pref_EasyUnlockAmount");
+                requireDiamond = 5 * PlayerPrefs.GetInt("Pref_EasyUnlockAmount");
                 UI_Text_Difficulty.text = "EASY";
             }
-            else if (x == 1)
+            else if (DIF == 1)
             {
-                requireDiamond = 15 * global::UnityEngine.PlayerPrefs.GetInt("Pref_HardUnlockAmount");
+                requireDiamond = 15 * PlayerPrefs.GetInt("Pref_HardUnlockAmount");
                 UI_Text_Difficulty.text = "HARD";
             }
-            else if (x == 2)
+            else if (DIF == 2)
             {
-                requireDiamond = 30 * global::UnityEngine.PlayerPrefs.GetInt("Pref_KhaosUnlockAmount");
+                requireDiamond = 30 * PlayerPrefs.GetInt("Pref_KhaosUnlockAmount");
                 UI_Text_Difficulty.text = "KHAOS";
             }
             UI_Text_DiamondRequired.text = requireDiamond.ToString("n0");
-            UI_Text_DiamondNumber.text = global::UnityEngine.PlayerPrefs.GetInt("Pref_DiamondNumber").ToString("n0");
-            if (global::UnityEngine.PlayerPrefs.GetInt("Pref_DiamondNumber") < requireDiamond) ableToBuy = false;
-            else if (global::UnityEngine.PlayerPrefs.GetInt("Pref_DiamondNumber") >= requireDiamond) ableToBuy = true;
+            UI_Text_DiamondNumber.text = PlayerPrefs.GetInt("Pref_DiamondNumber").ToString("n0");
+            if (PlayerPrefs.GetInt("Pref_DiamondNumber") < requireDiamond) ableToBuy = false;
+            else if (PlayerPrefs.GetInt("Pref_DiamondNumber") >= requireDiamond) ableToBuy = true;
         }
     }
 
     public virtual void Purchased()
     {
-        int i = global::UnityEngine.PlayerPrefs.GetInt("Pref_EasyUnlockAmount");
-        int x = global::UnityEngine.PlayerPrefs.GetInt("Pref_HardUnlockAmount");
-        int y = global::UnityEngine.PlayerPrefs.GetInt("Pref_KhaosUnlockAmount");
-        int z = global::UnityEngine.PlayerPrefs.GetInt("Pref_DiamondNumber");
-        global::UnityEngine.MonoBehaviour.print(
-            global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                global::Boo.Lang.Runtime.RuntimeServices.op_Addition("You had ", z), " Diamonds"));
-        if (global::PreserveVar.selectedDifficulty == 0)
+        int easyUnlockAmount = PlayerPrefs.GetInt("Pref_EasyUnlockAmount");
+        int hardUnlockAmount = PlayerPrefs.GetInt("Pref_HardUnlockAmount");
+        int khaosUnlockAmount = PlayerPrefs.GetInt("Pref_KhaosUnlockAmount");
+        int diamondNumber = PlayerPrefs.GetInt("Pref_DiamondNumber");
+        print("You had " + diamondNumber + " Diamonds");
+        if (PreserveVar.selectedDifficulty == 0)
         {
-            global::UnityEngine.PlayerPrefs.SetInt("Pref_EasyUnlockAmount", i + 1);
-            global::UnityEngine.PlayerPrefs.SetInt(
-                global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                    global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Pref_Song",
-                        global::PreserveVar.lastPlayedSongID), "_Easy"), 1);
+            PlayerPrefs.SetInt("Pref_EasyUnlockAmount", easyUnlockAmount + 1);
+            PlayerPrefs.SetInt("Pref_Song" + PreserveVar.lastPlayedSongID + "_Easy", 1);
         }
-        else if (global::PreserveVar.selectedDifficulty == 1)
+        else if (PreserveVar.selectedDifficulty == 1)
         {
-            global::UnityEngine.PlayerPrefs.SetInt("Pref_HardUnlockAmount", x + 1);
-            global::UnityEngine.PlayerPrefs.SetInt(
-                global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                    global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Pref_Song",
-                        global::PreserveVar.lastPlayedSongID), "_Hard"), 1);
+            PlayerPrefs.SetInt("Pref_HardUnlockAmount", hardUnlockAmount + 1);
+            PlayerPrefs.SetInt("Pref_Song" + PreserveVar.lastPlayedSongID + "_Hard", 1);
         }
-        else if (global::PreserveVar.selectedDifficulty == 2)
+        else if (PreserveVar.selectedDifficulty == 2)
         {
-            global::UnityEngine.PlayerPrefs.SetInt("Pref_KhaosUnlockAmount", y + 1);
-            global::UnityEngine.PlayerPrefs.SetInt(
-                global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                    global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Pref_Song",
-                        global::PreserveVar.lastPlayedSongID), "_Khaos"), 1);
+            PlayerPrefs.SetInt("Pref_KhaosUnlockAmount", khaosUnlockAmount + 1);
+            PlayerPrefs.SetInt("Pref_Song" + PreserveVar.lastPlayedSongID + "_Khaos", 1);
         }
-        z -= requireDiamond;
-        global::UnityEngine.PlayerPrefs.SetInt("Pref_DiamondNumber", z);
-        global::UnityEngine.MonoBehaviour.print(
-            global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                global::Boo.Lang.Runtime.RuntimeServices.op_Addition("You just spend ", requireDiamond),
-                " Diamonds"));
-        global::UnityEngine.MonoBehaviour.print(
-            global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                global::Boo.Lang.Runtime.RuntimeServices.op_Addition("You now have ",
-                    global::UnityEngine.PlayerPrefs.GetInt("Pref_DiamondNumber")), " Diamonds left"));
+        diamondNumber -= requireDiamond;
+        PlayerPrefs.SetInt("Pref_DiamondNumber", diamondNumber);
+        print("You just spend " + requireDiamond + " Diamonds");
+        print("You now have " + PlayerPrefs.GetInt("Pref_DiamondNumber") + " Diamonds left");
         UI_TextPurchaseResult.text = ".: Mode Unlocked!!! :.";
-        ((Component) UI_TextPurchaseResult).animation.Play("PurchaseResultYes");
+        UI_TextPurchaseResult.animation.Play("PurchaseResultYes");
         UI_Lock.animation.Play("UI_Lock2");
     }
 
     public virtual void NotPurchased()
     {
         UI_TextPurchaseResult.text = ".: Diamond NOT enough :.";
-        ((Component) UI_TextPurchaseResult).animation.Play("PurchaseResultNo");
+        UI_TextPurchaseResult.animation.Play("PurchaseResultNo");
     }
 
     public virtual void LoadStarLevel()
     {
-        int i = 0;
-        for (; i < 9; i++) UI_StarLevelFull[i].SetActive(false);
-        int x = global::PreserveVar.lastPlayedSongID;
-        int y = global::PreserveVar.selectedDifficulty;
-        int z = int.Parse(global::PreserveVar.song[x, (y + 2) * 2 - 1]);
-        for (int h = 0; h < z; h++) UI_StarLevelFull[h].SetActive(true);
+        for (int i = 0; i < 9; i++) UI_StarLevelFull[i].SetActive(false);
+        int ID = PreserveVar.lastPlayedSongID;
+        int DIF = PreserveVar.selectedDifficulty;
+        int starLevel = int.Parse(PreserveVar.song[ID, (DIF + 2) * 2 - 1]);
+        for (int i = 0; i < starLevel; i++) UI_StarLevelFull[i].SetActive(true);
     }
 
     public virtual void LoadLockStatus()
     {
-        int i = global::PreserveVar.lastPlayedSongID;
-        int x = global::PreserveVar.selectedDifficulty;
-        object y = null;
-        if (x == 0) y = "_Easy";
-        else if (x == 1) y = "_Hard";
-        else if (x == 2) y = "_Khaos";
-        if (global::UnityEngine.PlayerPrefs.GetInt(
-                global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                    global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Pref_Song", i), y)) == 1) UI_Lock.SetActive(false);
-        else if (global::UnityEngine.PlayerPrefs.GetInt(
-                     global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                         global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Pref_Song", i), y)) == 0)
+        int ID = PreserveVar.lastPlayedSongID;
+        int DIF = PreserveVar.selectedDifficulty;
+        string DIF2 = null;
+        if (DIF == 0) DIF2 = "_Easy";
+        else if (DIF == 1) DIF2 = "_Hard";
+        else if (DIF == 2) DIF2 = "_Khaos";
+        if (PlayerPrefs.GetInt("Pref_Song" + ID + DIF2) == 1) UI_Lock.SetActive(false);
+        else if (PlayerPrefs.GetInt("Pref_Song" + ID + DIF2) == 0)
         {
             UI_Lock.animation.Play("UI_Lock");
             UI_Lock.SetActive(true);
         }
     }
 
-    public virtual global::System.Collections.IEnumerator LoadHighscore()
+    public virtual IEnumerator LoadHighscore()
     {
-        int ID = global::PreserveVar.lastPlayedSongID;
-        int DIF = global::PreserveVar.selectedDifficulty;
+        int ID = PreserveVar.lastPlayedSongID;
+        int DIF = PreserveVar.selectedDifficulty;
         string DIF2 = null;
         if (DIF == 0) DIF2 = "Easy";
         else if (DIF == 1) DIF2 = "Hard";
         else if (DIF == 2) DIF2 = "Khaos";
-        if (global::UnityEngine.PlayerPrefs.GetInt(
-                global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                    global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                        global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                            global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Pref_Song", ID), "_"), DIF2),
-                    "Score")) == 0) UI_TextHighScore.text = "No Record";
-        else if (global::UnityEngine.PlayerPrefs.GetInt(
-                     global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                         global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                             global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                                 global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Pref_Song", ID), "_"), DIF2),
-                         "Score")) != 0)
-            UI_TextHighScore.text = global::UnityEngine.PlayerPrefs.GetInt(
-                global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                    global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                        global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                            global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Pref_Song", ID), "_"), DIF2),
-                    "Score")).ToString("n0");
+        if (PlayerPrefs.GetInt("Pref_Song" + ID + "_" + DIF2 + "Score") == 0) UI_TextHighScore.text = "No Record";
+        else if (PlayerPrefs.GetInt("Pref_Song" + ID + "_" + DIF2 + "Score") != 0)
+            UI_TextHighScore.text = PlayerPrefs.GetInt("Pref_Song" + ID + "_" + DIF2 + "Score").ToString("n0");
         UI_Ranks[0].animation.Play("UI_RanksFadeOut");
         UI_Ranks[1].animation.Play("UI_RanksFadeOut");
         UI_Ranks[2].animation.Play("UI_RanksFadeOut");
         UI_Ranks[3].animation.Play("UI_RanksFadeOut");
         yield return new WaitForSeconds(UI_Ranks[3].animation["UI_RanksFadeOut"].clip.length);
         for (int i = 0; i < 4; i++) UI_Ranks[i].SetActive(false);
-        int highScore = global::UnityEngine.PlayerPrefs.GetInt(
-            global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                    global::Boo.Lang.Runtime.RuntimeServices.op_Addition(
-                        global::Boo.Lang.Runtime.RuntimeServices.op_Addition("Pref_Song", ID), "_"), DIF2),
-                "Score"));
+        int highScore = PlayerPrefs.GetInt("Pref_Song" + ID + "_" + DIF2 + "Score");
         if (highScore == 1000000000)
         {
             UI_Ranks[0].animation.Play("UI_RanksFadeIn");
@@ -993,112 +923,112 @@ public class MenuScene : MonoBehaviour
 
     public virtual void LoadSongInfo()
     {
-        int i = global::PreserveVar.lastPlayedSongID;
-        UI_Text_SongTitle.text = global::PreserveVar.song[i, 0];
-        UI_Text_BPM_Number.text = global::PreserveVar.song[i, 1];
+        int ID = PreserveVar.lastPlayedSongID;
+        UI_Text_SongTitle.text = PreserveVar.song[ID, 0];
+        UI_Text_BPM_Number.text = PreserveVar.song[ID, 1];
     }
 
-    public global::PausedMenu PausedMenuScript;
+    public PausedMenu PausedMenuScript;
 
-    public global::SoundManager SoundManagerScript;
+    public SoundManager SoundManagerScript;
 
-    public global::UnityEngine.GameObject UI_SongSelectedMenu;
+    public GameObject UI_SongSelectedMenu;
 
-    public global::UnityEngine.GameObject UI_SongUnlockMenu;
+    public GameObject UI_SongUnlockMenu;
 
-    public global::UnityEngine.GameObject UI_SubMenu;
+    public GameObject UI_SubMenu;
 
-    public global::UnityEngine.GameObject UI_StoryBack;
+    public GameObject UI_StoryBack;
 
-    public global::UnityEngine.GameObject UI_StoryMenu;
+    public GameObject UI_StoryMenu;
 
-    public global::UnityEngine.GameObject UI_RecordBack;
+    public GameObject UI_RecordBack;
 
-    public global::UnityEngine.GameObject UI_RecordMenu;
+    public GameObject UI_RecordMenu;
 
-    public global::UnityEngine.GameObject UI_QuestionMenu;
+    public GameObject UI_QuestionMenu;
 
-    public global::UnityEngine.GameObject recordSets;
+    public GameObject recordSets;
 
-    public global::UnityEngine.TextMesh UI_TextHighScore;
+    public TextMesh UI_TextHighScore;
 
-    public global::UnityEngine.TextMesh UI_TextPurchaseResult;
+    public TextMesh UI_TextPurchaseResult;
 
-    public global::UnityEngine.TextMesh UI_Text_BPM_Number;
+    public TextMesh UI_Text_BPM_Number;
 
-    public global::UnityEngine.TextMesh UI_Text_SongTitle;
+    public TextMesh UI_Text_SongTitle;
 
-    public global::UnityEngine.TextMesh UI_Text_SFX_ONOFF;
+    public TextMesh UI_Text_SFX_ONOFF;
 
-    public global::UnityEngine.TextMesh UI_Text_BGA_ONOFF;
+    public TextMesh UI_Text_BGA_ONOFF;
 
-    public global::UnityEngine.TextMesh UI_Text_SAVE;
+    public TextMesh UI_Text_SAVE;
 
-    public global::UnityEngine.TextMesh UI_Text_DiamondNumber;
+    public TextMesh UI_Text_DiamondNumber;
 
-    public global::UnityEngine.TextMesh UI_Text_DiamondRequired;
+    public TextMesh UI_Text_DiamondRequired;
 
-    public global::UnityEngine.TextMesh UI_Text_Difficulty;
+    public TextMesh UI_Text_Difficulty;
 
-    public global::UnityEngine.GameObject[] songList;
+    public GameObject[] songList;
 
-    public global::UnityEngine.GameObject[] UI_StarLevelFull;
+    public GameObject[] UI_StarLevelFull;
 
-    public global::UnityEngine.GameObject[] UI_Ranks;
+    public GameObject[] UI_Ranks;
 
-    public global::UnityEngine.GameObject UI_Lock;
+    public GameObject UI_Lock;
 
-    public global::UnityEngine.GameObject MainBGBottom;
+    public GameObject MainBGBottom;
 
-    public global::UnityEngine.GameObject UI_GameTitle;
+    public GameObject UI_GameTitle;
 
-    public global::UnityEngine.GameObject UI_King;
+    public GameObject UI_King;
 
-    public global::UnityEngine.GameObject UI_StoryButton;
+    public GameObject UI_StoryButton;
 
-    public global::UnityEngine.GameObject UI_RecordButton;
+    public GameObject UI_RecordButton;
 
-    public global::UnityEngine.GameObject UI_MenuButton;
+    public GameObject UI_MenuButton;
 
-    public global::UnityEngine.GameObject UI_BackButton;
+    public GameObject UI_BackButton;
 
-    public global::UnityEngine.GameObject UI_StartButton;
+    public GameObject UI_StartButton;
 
-    public global::UnityEngine.GameObject UI_Fade;
+    public GameObject UI_Fade;
 
-    public global::UnityEngine.GameObject UI_MusicSelection;
+    public GameObject UI_MusicSelection;
 
-    public global::UnityEngine.GameObject UI_Gear01;
+    public GameObject UI_Gear01;
 
-    public global::UnityEngine.GameObject UI_Gear02;
+    public GameObject UI_Gear02;
 
-    public global::UnityEngine.GameObject UI_Gear03;
+    public GameObject UI_Gear03;
 
-    public global::UnityEngine.GameObject UI_Gear04;
+    public GameObject UI_Gear04;
 
-    public global::UnityEngine.GameObject UI_Gear05;
+    public GameObject UI_Gear05;
 
-    public global::UnityEngine.GameObject UI_Easy;
+    public GameObject UI_Easy;
 
-    public global::UnityEngine.GameObject UI_Hard;
+    public GameObject UI_Hard;
 
-    public global::UnityEngine.GameObject UI_Khaos;
+    public GameObject UI_Khaos;
 
-    public global::UnityEngine.AudioClip MainThemeLooping;
+    public AudioClip MainThemeLooping;
 
-    public global::UnityEngine.AudioClip[] SongsBGM;
+    public AudioClip[] SongsBGM;
 
-    public global::UnityEngine.AudioClip StoryBGM;
+    public AudioClip StoryBGM;
 
-    private global::UnityEngine.Ray ray;
+    private Ray ray;
 
-    private global::UnityEngine.RaycastHit rayCastHit;
+    private RaycastHit rayCastHit;
 
     private int clicked;
 
-    private global::UnityEngine.Vector3 worldSpaceHitPoint;
+    private Vector3 worldSpaceHitPoint;
 
-    private global::UnityEngine.Vector3 localSpaceHitPoint;
+    private Vector3 localSpaceHitPoint;
 
     private bool MusicBegan;
 
