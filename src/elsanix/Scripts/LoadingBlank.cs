@@ -11,7 +11,7 @@ public class LoadingBlank : MonoBehaviour {
 	public virtual IEnumerator Start ()  {
 		yield return new WaitForSeconds(1f);
 		if (PreserveVar.loadingScene == 0) {
-			string stageName = ("Stage" + PreserveVar.lastPlayedSongID);
+			string stageName = "Stage" + PreserveVar.lastPlayedSongID;
 			Application.LoadLevel(stageName);
 		} else if (PreserveVar.loadingScene == 1) {
 			Application.LoadLevel("MainMenu");

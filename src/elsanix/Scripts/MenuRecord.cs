@@ -16,10 +16,10 @@ public class MenuRecord : MonoBehaviour {
 	public virtual void Awake ()  {
 		for (int i = 1; i <= PreserveVar.howManySong; i++)
 		{
-			UI_EasyScore[(i - 1)].text = string.Empty;
-			UI_HardScore[(i - 1)].text = string.Empty;
-			UI_KhaosScore[(i - 1)].text = string.Empty;
-			ex2DRank[(i - 1)].gameObject.SetActive(false);
+			UI_EasyScore[i - 1].text = string.Empty;
+			UI_HardScore[i - 1].text = string.Empty;
+			UI_KhaosScore[i - 1].text = string.Empty;
+			ex2DRank[i - 1].gameObject.SetActive(false);
 		}
 		score = new int[3];
 	}
@@ -31,32 +31,32 @@ public class MenuRecord : MonoBehaviour {
 	public virtual void GetValues ()  {
 		for (int i = 1; i <= PreserveVar.howManySong; i++)
 		{
-			score[0] = PlayerPrefs.GetInt(("Pref_Song" + i + "_EasyScore"));
-			score[1] = PlayerPrefs.GetInt(("Pref_Song" + i + "_HardScore"));
-			score[2] = PlayerPrefs.GetInt(("Pref_Song" + i + "_KhaosScore"));
-			if ((score[0] == 0))
+			score[0] = PlayerPrefs.GetInt("Pref_Song" + i + "_EasyScore");
+			score[1] = PlayerPrefs.GetInt("Pref_Song" + i + "_HardScore");
+			score[2] = PlayerPrefs.GetInt("Pref_Song" + i + "_KhaosScore");
+			if (score[0] == 0)
 			{
-				UI_EasyScore[(i - 1)].text = "NO DATA";
+				UI_EasyScore[i - 1].text = "NO DATA";
 			}
-			else if ((score[0] != 0))
+			else if (score[0] != 0)
 			{
-				UI_EasyScore[(i - 1)].text = score[0].ToString("n0");
+				UI_EasyScore[i - 1].text = score[0].ToString("n0");
 			}
-			if ((score[1] == 0))
+			if (score[1] == 0)
 			{
-				UI_HardScore[(i - 1)].text = "NO DATA";
+				UI_HardScore[i - 1].text = "NO DATA";
 			}
-			else if ((score[1] != 0))
+			else if (score[1] != 0)
 			{
-				UI_HardScore[(i - 1)].text = score[1].ToString("n0");
+				UI_HardScore[i - 1].text = score[1].ToString("n0");
 			}
-			if ((score[2] == 0))
+			if (score[2] == 0)
 			{
-				UI_KhaosScore[(i - 1)].text = "NO DATA";
+				UI_KhaosScore[i - 1].text = "NO DATA";
 			}
-			else if ((score[2] != 0))
+			else if (score[2] != 0)
 			{
-				UI_KhaosScore[(i - 1)].text = score[2].ToString("n0");
+				UI_KhaosScore[i - 1].text = score[2].ToString("n0");
 			}
 			for (int n = 0; n < 3; n++)
 			{

@@ -4,7 +4,7 @@ using UnityEngine;
 public class BpmChange : MonoBehaviour {
 
     [System.NonSerialized]
-    public static System.Single[] bpmChanges;
+    public static float[] bpmChanges;
     [System.NonSerialized]
     public static int[] bpmChangeSector;
 
@@ -14,9 +14,7 @@ public class BpmChange : MonoBehaviour {
         bpmChangeSector = new int[6];
         
 
-        var terra = PreserveVar.lastPlayedSongID;
-        
-        if(terra == 7){  //--For TerrorZone BPM Change Section--
+        if(PreserveVar.lastPlayedSongID == 7){  //--For TerrorZone BPM Change Section--
 
         bpmChanges[0] = 110;      //From Sector 0~7
         bpmChanges[1] = 120;      //From Sector 9~13 

@@ -154,8 +154,8 @@ public class KeyFreeze : MonoBehaviour {
 
     if(BGAPlay != 0){
 
-    var q = animation.PlayQueued("KeyLoop_Animation");
-    q.speed = playFactor;
+    var state = animation.PlayQueued("KeyLoop_Animation");
+    state.speed = playFactor;
 
     }
  

@@ -117,20 +117,17 @@ public class KeyFreezeSub : MonoBehaviour {
 
                     if(distanceBetweenBarAndEnd > 6){
 
-                        var ratio1 = distanceBetweenBarAndEnd * 0.97f;
-                        gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, ratio1, gameObject.transform.localScale.z);
+                        gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, distanceBetweenBarAndEnd * 0.97f, gameObject.transform.localScale.z);
 
                     }
                     else if(distanceBetweenBarAndEnd > 4){
 
-                        var ratio2 = distanceBetweenBarAndEnd * 0.96f;
-                        gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, ratio2, gameObject.transform.localScale.z);
+                        gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, distanceBetweenBarAndEnd * 0.96f, gameObject.transform.localScale.z);
 
                     }
                     else{
 
-                        var ratio3 = distanceBetweenBarAndEnd * 0.95f;
-                        gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, ratio3, gameObject.transform.localScale.z);
+                        gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, distanceBetweenBarAndEnd * 0.95f, gameObject.transform.localScale.z);
 
                     }
 
@@ -149,20 +146,17 @@ public class KeyFreezeSub : MonoBehaviour {
                 
                     if(distanceBetweenBarAndEnd > 6){
 
-                        var ratio1 = distanceBetweenBarAndEnd * 0.97f;
-                        gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, ratio1, gameObject.transform.localScale.z);
+                        gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, distanceBetweenBarAndEnd * 0.97f, gameObject.transform.localScale.z);
 
                     }
                     else if(distanceBetweenBarAndEnd > 4){
 
-                        var ratio2 = distanceBetweenBarAndEnd * 0.96f;
-                        gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, ratio2, gameObject.transform.localScale.z);
+                        gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, distanceBetweenBarAndEnd * 0.96f, gameObject.transform.localScale.z);
 
                     }
                     else{
 
-                        var ratio3 = distanceBetweenBarAndEnd * 0.95f;
-                        gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, ratio3, gameObject.transform.localScale.z);
+                        gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x, distanceBetweenBarAndEnd * 0.95f, gameObject.transform.localScale.z);
 
                     }
 
@@ -260,8 +254,8 @@ public class KeyFreezeSub : MonoBehaviour {
 
     if(BGAPlay != 0){
 
-    var q = animation.PlayQueued("KeyLoopNC_Animation");
-    q.speed = playFactor;
+    var state = animation.PlayQueued("KeyLoopNC_Animation");
+    state.speed = playFactor;
 
     }
 
